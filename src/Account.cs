@@ -159,15 +159,16 @@ namespace Bill_Record_v2
             Person p = new Person();
             Bill b = new Bill();
 
-            // The header line alternates label:value, so the values sit at odd indices: 1 is the
-            // name, 3 the password, 5 the member count and 7 the last-access date. A ':' inside
-            // any value shifts these indices.
-            accountName = str.Split(':')[1];
-            accountPwd = str.Split(':')[3];
+            // The header line alternates label:value. The password is a hex hash, and the count and
+            // date hold no ':', so they are read from the end and the name is all that is left
+            // between the first label and the password's label, ':' included.
+            string[] header = str.Split(':');
+            accountName = String.Join(":", header, 1, header.Length - 7);
+            accountPwd = header[header.Length - 5];
 
-            numUsers = Int32.Parse(str.Split(':')[5]);
+            numUsers = Int32.Parse(header[header.Length - 3]);
 
-            lastAccessed = str.Split(':')[7];
+            lastAccessed = header[header.Length - 1];
 
             string[] allUserNames = new string[numUsers];
             

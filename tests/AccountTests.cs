@@ -56,6 +56,15 @@ namespace Bill_Record_v2.Tests
                 Assert.True(f1.Controls.Find("pnlAccount", true)[0].Enabled);
                 Assert.Equal("Account: Home    Last accessed: " + new Account().getTime(), f1.Controls.Find("lblAccount", true)[0].Text);
             }
+
+            // a ':' in the name or password keeps the header readable
+            using (Form1 f1 = openWindow())
+            {
+                type(f1, "txtAccountName", "Flat:2");
+                type(f1, "txtPassword", "pa:ss");
+                click(f1, "btnNewAccount");
+                Assert.Equal("Flat:2", f1.acc.accountName);
+            }
         }
 
         [Fact]
