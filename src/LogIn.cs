@@ -55,10 +55,16 @@ namespace Bill_Record_v2
             {
                 return ("NotFound");
             }
-            string b = sr.ReadLine(); //读出文件内容（加密后的）
-            b = FileEncryption.Decrypt(b, aFE.passPhrase, aFE.saltValue, aFE.hashAlgorithm,
-                aFE.passwordIterations, aFE.initVector, aFE.keySize);   //用于文件的解密
-            sr.Close(); //关闭接口
+            try
+            {
+                string b = sr.ReadLine(); //读出文件内容（加密后的）
+                b = FileEncryption.Decrypt(b, aFE.passPhrase, aFE.saltValue, aFE.hashAlgorithm,
+                    aFE.passwordIterations, aFE.initVector, aFE.keySize);   //用于文件的解密
+            }
+            finally
+            {
+                sr.Close(); //关闭接口
+            }
             return ("Found");
         }
         #endregion
