@@ -127,7 +127,7 @@ namespace Bill_Record_v2
             }
             Account newAcc = new Account();
             newAcc.accountName = name;
-            newAcc.accountPwd = logIn.EncryptingPassword(txtPassword.Text);
+            newAcc.accountPwd = logIn.HashPassword(txtPassword.Text);
             newAcc.lastAccessed = newAcc.getTime();
             newAcc.writeAccountToFile();
             btnLogIn_Click(sender, e);                                          // open it as a log-in would
@@ -143,7 +143,7 @@ namespace Bill_Record_v2
             }
             Account found = new Account();
             found.loadAccountFromFile(name);
-            if (logIn.EncryptingPassword(txtPassword.Text) != found.accountPwd)
+            if (logIn.HashPassword(txtPassword.Text) != found.accountPwd)
             {
                 MessageBox.Show("Wrong password.", "Log in");
                 return;

@@ -1,8 +1,4 @@
 using System;
-using System.Security.Cryptography;
-using System.Windows.Forms;
-using System.Drawing.Printing;
-using Microsoft.Win32;
 using System.IO;
 
 namespace Bill_Record_v2
@@ -20,19 +16,16 @@ namespace Bill_Record_v2
 
         #region login verification routine
         // <summary>
-        //      EncryptingPassword produces the SHA1 hash
+        //      HashPassword produces the SHA1 hash
         //      of the trimmed input string
-        //      fomat: hex string
+        //      format: hex string
         // </summary>
         // <parameters>
-        //      string password - password to be encrypted
+        //      string password - password to be hashed
         // </parameters>
-        public string EncryptingPassword(string word)
+        public string HashPassword(string password)
         {
-            string resultStr;
-            resultStr = System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(word.Trim(), "SHA1");
-            
-            return resultStr;
+            return System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(password.Trim(), "SHA1");
         }
 
 
@@ -57,8 +50,8 @@ namespace Bill_Record_v2
             }
             try
             {
-                string b = sr.ReadLine(); //读出文件内容（加密后的）
-                b = FileEncryption.Decrypt(b, aFE.passPhrase, aFE.saltValue, aFE.hashAlgorithm,
+                string header = sr.ReadLine(); //读出文件内容（加密后的）
+                header = FileEncryption.Decrypt(header, aFE.passPhrase, aFE.saltValue, aFE.hashAlgorithm,
                     aFE.passwordIterations, aFE.initVector, aFE.keySize);   //用于文件的解密
             }
             finally

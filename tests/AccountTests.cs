@@ -77,8 +77,8 @@ namespace Bill_Record_v2.Tests
 
             Account home = new Account();
             home.loadAccountFromFile("Home");
-            Assert.Equal(logIn.EncryptingPassword("secret1"), home.accountPwd);
-            Assert.NotEqual(logIn.EncryptingPassword("wrong"), home.accountPwd);
+            Assert.Equal(logIn.HashPassword("secret1"), home.accountPwd);
+            Assert.NotEqual(logIn.HashPassword("wrong"), home.accountPwd);
         }
     }
 }

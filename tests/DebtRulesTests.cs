@@ -115,7 +115,7 @@ namespace Bill_Record_v2.Tests
             info.phone = "555-0100";
             info.email = "bills@example.com";
             acc.billInfo = acc.addBillInfo(acc, info);
-            acc.accountPwd = new LogIn().EncryptingPassword("secret1");
+            acc.accountPwd = new LogIn().HashPassword("secret1");
             acc.lastAccessed = "12/13/2026";
             acc.writeAccountToFile();
 
