@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 
 namespace Bill_Record_v2
 {
@@ -99,17 +97,12 @@ namespace Bill_Record_v2
 
         public string getTime()
         {
-            string str = "";
-
-            int day = 0, month = 0, year = 0;
-            day = DateTime.Now.Day;
-            month = DateTime.Now.Month;
-            year = DateTime.Now.Year;
+            int day = DateTime.Now.Day;
+            int month = DateTime.Now.Month;
+            int year = DateTime.Now.Year;
 
             // Month/day/year with no zero padding, for example 3/7/2024.
-            str = month.ToString() + "/" + day.ToString() + "/" + year.ToString();
-
-            return str;
+            return month + "/" + day + "/" + year;
         }
 
 
@@ -157,7 +150,6 @@ namespace Bill_Record_v2
             str = FileEncryption.Decrypt(str, fe.passPhrase, fe.saltValue, fe.hashAlgorithm, fe.passwordIterations, fe.initVector, fe.keySize);
 
             Person p = new Person();
-            Bill b = new Bill();
 
             // The header line alternates label:value. The password is a hex hash, and the count and
             // date hold no ':', so they are read from the end and the name is all that is left
@@ -172,10 +164,6 @@ namespace Bill_Record_v2
 
             string[] allUserNames = new string[numUsers];
             
-
-            // A temporary Array List to hold
-            // Old debts to a person
-            System.Collections.ArrayList temp = new System.Collections.ArrayList();
 
             str = reader.ReadLine();
             str = FileEncryption.Decrypt(str, fe.passPhrase, fe.saltValue, fe.hashAlgorithm, fe.passwordIterations, fe.initVector, fe.keySize);
@@ -200,18 +188,13 @@ namespace Bill_Record_v2
                     
                 }
 
-                string[] test = str.Split(':');
+                string[] fields = str.Split(':');
 
-                // Bill lines are collected into temp, but bills are taken from loadBillsFromFile
+                // Bill lines are skipped here, because bills are taken from loadBillsFromFile
                 // later in this method.
-                if (test[0].CompareTo("Due Date") == 0)
-                {
-                    temp.Add(str);
-                }
-
                 // Payment-history lines start with "Name:" and are kept whole, so
                 // writeAccountToFile can write them back unchanged.
-                if (test[0].CompareTo("Name") == 0)
+                if (fields[0].CompareTo("Name") == 0)
                 {
 
                     debtorsHist.Add(str);
@@ -229,7 +212,7 @@ namespace Bill_Record_v2
             //Done reading so close the reader
             reader.Close();
 
-            b = new Bill();
+            Bill b = new Bill();
             bills = b.loadBillsFromFile(accountName);
 
             BillInfo bi = new BillInfo();
@@ -245,7 +228,7 @@ namespace Bill_Record_v2
             users = p.loadPersonFromFile(allUserNames, accountName);
         }
 
-        // Write the accont to file
+        // Write the account to file
         public void writeAccountToFile()
         {
             FileEncryption fe = new FileEncryption();
@@ -431,8 +414,8 @@ namespace Bill_Record_v2
                         {
                             newD.name = paid_by;
                             newD.amount = newAmount;
-                            // The same Debtor instance is reused across members in this loop.
-                            // Whether that is shared state depends on what addDebtor stores.
+                            // The same Debtor instance is reused across members in this loop,
+                            // which is safe because addDebtor stores a copy.
                             acc.users[i].myDebtors = acc.users[i].myDebtors[0].addDebtor(acc.users[i], newD);
                         }
                     }
@@ -459,63 +442,61 @@ namespace Bill_Record_v2
         /// </summary>
         public void resolveDebts(Account acc)
         {
-            bool d = false;
+            bool settled = false;
 
             for (int i = 0; i < numUsers; i++)
             {
-                string user = users[i].name;
-                
-                // Each member settles at most one mutual pair per call, because d stops the inner
-                // loops once a pair has been netted.
-                d = false; 
+                // Each member settles at most one mutual pair per call, because settled stops the
+                // inner loops once a pair has been netted.
+                settled = false; 
 
-                if (users[i].myDebtors != null && d == false)
+                if (users[i].myDebtors != null)
                 {
-                    // x holds the length from before any deletion. Only the negative branch resets
-                    // it, so the other branches rely on d to stop reading shifted entries.
-                    int x = users[i].myDebtors.Length;
-                    for (int dIndex = 0; dIndex < x; ++dIndex)
+                    // length is taken before any deletion. Only the negative branch resets it, so
+                    // the other branches rely on settled to stop reading shifted entries.
+                    int length = users[i].myDebtors.Length;
+                    for (int dIndex = 0; dIndex < length; ++dIndex)
                     {
                         for (int j = 0; j < numUsers; j++)
                         {
-                            if (users[i].myDebtors != null && d == false && users[j].name.CompareTo(users[i].myDebtors[dIndex].name) == 0 && d == false && users[j].myDebtors != null)
+                            if (users[i].myDebtors != null && settled == false && users[j].name.CompareTo(users[i].myDebtors[dIndex].name) == 0 && users[j].myDebtors != null)
                             {
                                 int max = users[j].myDebtors.Length;
 
-                                for (int d_off = 0; d_off < max && d == false; d_off++)
+                                for (int d_off = 0; d_off < max && settled == false; d_off++)
                                 {
-                                    if (users[j].myDebtors[d_off].name.CompareTo(users[i].name) == 0 && d == false)
+                                    if (users[j].myDebtors[d_off].name.CompareTo(users[i].name) == 0 && settled == false)
                                     {
                                         // Rounded to cents so leftovers from floating-point
                                         // subtraction do not leave a tiny nonzero balance where
                                         // the debts were equal.
-                                        double temp = users[i].myDebtors[dIndex].amount - users[j].myDebtors[d_off].amount;
-                                        temp = Math.Round(temp, 2);
+                                        double diff = users[i].myDebtors[dIndex].amount - users[j].myDebtors[d_off].amount;
+                                        diff = Math.Round(diff, 2);
 
-                                        if (temp > (double)0)
+                                        if (diff > 0)
                                         {
-                                            users[i].myDebtors[dIndex].amount = (double)temp;
+                                            users[i].myDebtors[dIndex].amount = diff;
                                             users[j].myDebtors = users[j].myDebtors[d_off].deleteDebtor(users[j], users[j].myDebtors[d_off]);
-                                            d = true;
+                                            settled = true;
                                         }
 
-                                        if (temp < (double)0)
+                                        if (diff < 0)
                                         {
-                                            users[j].myDebtors[d_off].amount = (double)Math.Abs(temp);
+                                            users[j].myDebtors[d_off].amount = Math.Abs(diff);
                                             users[i].myDebtors = users[i].myDebtors[dIndex].deleteDebtor(users[i], users[i].myDebtors[dIndex]);
-                                            // Setting x to 0 ends the outer debtor loop, because
-                                            // this member's array has just shrunk and dIndex would
-                                            // no longer line up with it.
-                                            x = 0;
-                                            d = true;
+                                            // Setting length to 0 ends the outer debtor loop,
+                                            // because this member's array has just shrunk and
+                                            // dIndex would no longer line up with it.
+                                            length = 0;
+                                            settled = true;
                                             
                                         }
 
-                                        if (temp == 0)
+                                        if (diff == 0)
                                         {
                                             users[i].myDebtors = users[i].myDebtors[dIndex].deleteDebtor(users[i], users[i].myDebtors[dIndex]);
                                             users[j].myDebtors = users[j].myDebtors[d_off].deleteDebtor(users[j], users[j].myDebtors[d_off]);
-                                            d = true;
+                                            settled = true;
                                         }
                                     }
                                 }
