@@ -108,24 +108,22 @@ namespace Bill_Record_v2
             line = FileEncryption.Decrypt(line, fEnc.passPhrase, fEnc.saltValue, fEnc.hashAlgorithm, fEnc.passwordIterations, fEnc.initVector, fEnc.keySize);
 
             Person[] loadedFriends = new Person[usernames.Length];
-            Person newFriend = new Person();
 
-            int dataCounter = 0;
             int counter = 0;
             while (line.CompareTo("null") != 0)
             {
                 // A record line looks like
                 // Name:<id>:<x>:<totalPaid>:<x>:<credit>:<x>:<debt>:<x>:<debts>, so fields 3, 5, 7
                 // and 9 are read below. The label fields are not checked.
-                if (line.ToString().Split(':')[0].CompareTo("Name") == 0)
+                if (line.Split(':')[0].CompareTo("Name") == 0)
                 {
                     for (int i = 0; i < usernames.Length; i++)
                     {
-                        if (line.ToString().Split(':')[1].CompareTo(usernames[i]) == 0)
+                        if (line.Split(':')[1].CompareTo(usernames[i]) == 0)
                         {
                             // setPerson's argument order is debt, credit, totalPaid, which is why
                             // the indices run 7, 5, 3.
-                            loadedFriends[counter] = setPerson(usernames[i], Double.Parse(line.ToString().Split(':')[7]), Double.Parse(line.ToString().Split(':')[5]), Double.Parse(line.ToString().Split(':')[3]), line.ToString().Split(':')[9]);
+                            loadedFriends[counter] = setPerson(usernames[i], Double.Parse(line.Split(':')[7]), Double.Parse(line.Split(':')[5]), Double.Parse(line.Split(':')[3]), line.Split(':')[9]);
                             counter++;
                         }
                     }
