@@ -88,7 +88,7 @@ namespace Bill_Record_v2
             string[] billInfoLabels = { "Company", "Address1", "Address2", "City", "State", "Zip", "Phone", "Email" };
             place(new Label(), pnlAccount, "lblCompanies", "Billing companies:", 670, 5, 220, 20);
             place(lstCompanies, pnlAccount, "lstCompanies", "", 670, 25, 220, 120);
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < txtBillInfo.Length; i++)
             {
                 place(new Label(), pnlAccount, "lbl" + billInfoLabels[i], billInfoLabels[i] + ":", 670, 155 + i * 25, 65, 20);
                 txtBillInfo[i] = new TextBox();
